@@ -1,0 +1,10 @@
+public enum CharacterState {
+	Idle,
+	Walking,
+	Running,
+	Jumping,
+	Attack,
+	Eating,
+	howl,
+	Death
+}
