@@ -106,7 +106,7 @@ public class Example_Scene
 		{
 			ai.straight_AttackAnimation = Clip(animation, "straight_attack", 1, WrapMode.Loop);
 			ai.protection_AttackAnimation = Clip(animation, "protection", 1);
-			ai.jump_AttackAnimation = new[] { Clip(animation, "jump_attack", 1), Clip(animation, "jump_land", 1) };
+			ai.jump_AttackAnimation = new[] { Clip(animation, "jump_attack", 1, WrapMode.ClampForever), Clip(animation, "jump_land", 1, WrapMode.ClampForever) };
 			ai.raycastMask = (LayerMask)(1 << LayerMask.NameToLayer("Default"));
 		}
 		else

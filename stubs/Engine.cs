@@ -196,11 +196,15 @@ namespace UnityEngine
                 return;
             if (obj is GameObject o)
             {
+                o.transform.parent = null;
                 foreach (Transform child in o.transform.children.ToArray())
                     DestroyNow(child.gameObject);
-                foreach (Component c in o.components.ToArray())
-                    DestroyNow(c);
-                o.transform.parent = null;
+                foreach (Component c in o.components)
+                {
+                    if (c is MonoBehaviour)
+                        Call(c, "OnDestroy");
+                    c.destroyed = true;
+                }
                 objects.Remove(o);
             }
             else if (obj is Component c)

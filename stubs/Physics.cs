@@ -30,7 +30,7 @@ namespace UnityEngine
             if (useGravity)
                 velocity += Physics.gravity * dt;
             Vector3 p = transform.position + velocity * dt;
-            if (p.y <= 0f)
+            if (p.y <= 0f && transform.position.y >= 0f)
             {
                 p.y = 0f;
                 velocity = new Vector3(velocity.x, Math.Max(velocity.y, 0f), velocity.z);
@@ -69,12 +69,12 @@ namespace UnityEngine
         public Vector3 velocity { get; private set; }
         internal override float size => Math.Max(radius, height / 2f);
 
-        /// <summary>Moves by motion, stopping on the ground, which gives CollisionFlags.Below.</summary>
+        /// <summary>Moves by motion, stopping on the ground from above, which gives CollisionFlags.Below.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
             Vector3 from = transform.position, to = from + motion;
             var flags = CollisionFlags.None;
-            if (to.y <= 0f)
+            if (to.y <= 0f && from.y >= 0f)
             {
                 to.y = 0f;
                 flags = CollisionFlags.Below;
