@@ -2,11 +2,8 @@
 // server is reached.
 public sealed class Room
 {
-    public readonly string Name;
     public bool IsVisible = true;
     public bool IsOpen = true;
-
-    public Room(string name) { Name = name; }
 }
 
 public static class PhotonNetwork
@@ -16,7 +13,7 @@ public static class PhotonNetwork
     /// <summary>Joins a new room, visible in the lobby and open.</summary>
     public static bool CreateRoom(string roomName)
     {
-        room = new Room(roomName);
+        room = new Room();
         return true;
     }
 }

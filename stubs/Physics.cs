@@ -10,15 +10,13 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1f;
-        public Vector3 velocity;
+        Vector3 velocity;
 
-        /// <summary>A force applied over one fixed step.</summary>
+        /// <summary>A force applied over one fixed step, on a mass of 1.</summary>
         public void AddForce(Vector3 force)
         {
             if (!isKinematic)
-                velocity += force / mass * Time.fixedDeltaTime;
+                velocity += force * Time.fixedDeltaTime;
         }
 
         public void MovePosition(Vector3 position) { transform.position = position; }
@@ -27,8 +25,7 @@ namespace UnityEngine
         {
             if (isKinematic)
                 return;
-            if (useGravity)
-                velocity += Physics.gravity * dt;
+            velocity += Physics.gravity * dt;
             Vector3 p = transform.position + velocity * dt;
             if (p.y <= 0f && transform.position.y >= 0f)
             {
@@ -41,7 +38,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         internal virtual float size => 0.5f;
     }
@@ -97,7 +93,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
@@ -123,7 +119,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody body in Engine.Components().OfType<Rigidbody>().ToList())
                 body.Step(dt);
-            Collider[] colliders = Engine.Components().OfType<Collider>().Where(c => c.enabled).ToArray();
+            Collider[] colliders = Engine.Components().OfType<Collider>().ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
             {
