@@ -117,7 +117,7 @@ namespace UnityEngine
                 var list = new List<MethodInfo>();
                 for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                     list.AddRange(t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                        .Where(m => m.Name == name && m.GetParameters().Length <= 1 && list.All(o => o.GetBaseDefinition() != m.GetBaseDefinition())));
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1 && list.All(o => o.GetBaseDefinition() != m.GetBaseDefinition())).ToList());
                 methods[(type, name)] = found = list.ToArray();
             }
             MethodInfo method = found.FirstOrDefault(m => m.GetParameters().Length == (hasValue ? 1 : 0)) ?? found.FirstOrDefault();
@@ -240,13 +240,14 @@ namespace UnityEngine
             return copy;
         }
 
-        static GameObject CopyTree(GameObject original, Dictionary<Object, Object> map)
+        static GameObject CopyTree(GameObject original, Dictionary<Object, Object> map, Transform parent = null)
         {
             var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, activeSelf = original.activeSelf };
             map[original] = copy;
             map[original.transform] = copy.transform;
+            copy.transform.parent = parent;
             copy.transform.localPosition = original.transform.localPosition;
-            copy.transform.rotation = original.transform.rotation;
+            copy.transform.localRotation = original.transform.localRotation;
             copy.transform.localScale = original.transform.localScale;
             foreach (Component c in original.components.Skip(1))
             {
@@ -257,7 +258,7 @@ namespace UnityEngine
                 map[c] = clone;
             }
             foreach (Transform child in original.transform.children)
-                CopyTree(child.gameObject, map).transform.parent = copy.transform;
+                CopyTree(child.gameObject, map, copy.transform);
             return copy;
         }
     }
