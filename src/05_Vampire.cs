@@ -273,6 +273,7 @@ public class Vampire : MonoBehaviour
 			Set_Animation(stomp_AttackAnimation, (float)1);
 			effect_Sound.Effect_Sound_Play(UnityEngine.Random.Range(0, 5), false);
 			yield return new WaitForSeconds(1);
+			if (monster_States != Monster_States_Vampire.Stomp_Attack) yield break;
 			cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
 		}
 		else
@@ -359,11 +360,12 @@ public class Vampire : MonoBehaviour
 			attack_flag = true;
 			GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
-			var angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate(0, angle, 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0, Angle(), 0);
 			if (attack_type == 2)
 			{
 				yield return new WaitForSeconds(0.6f);
+				if (monster_States != Monster_States_Vampire.Attack) yield break;
 				cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
 				effect_Sound.Effect_Sound_Play(5, false);
 			}
@@ -475,9 +477,10 @@ public class Vampire : MonoBehaviour
 				attack_cur = 0;
 				attack_type = attack_min;
 				check_time = 0;
-				_transform.Rotate(0, tempFloat, 0);
+				_transform.Rotate(0, Angle(), 0);
 				var aa = Quaternion.identity;
 				aa.y = _transform.rotation.y;
+				aa.w = _transform.rotation.w;
 				transform.rotation = aa;
 			}
 		}

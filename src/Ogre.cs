@@ -240,6 +240,8 @@ public class Ogre : MonoBehaviour
             attack_flag = true;
             Set_Animation(stomp_AttackAnimation, 1f);
             yield return new WaitForSeconds(1f);
+            if (monster_States != Monster_States_Ogre.Stomp_Attack)
+                yield break;
             cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
             effect_Sound.Effect_Sound_Play(2, false);
         }
@@ -328,11 +330,13 @@ public class Ogre : MonoBehaviour
             // reaches its length and the next combo clip starts.
             GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
             Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
-            float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
-            _transform.Rotate(0f, angle, 0f);
+            RotateTowardsPosition(target.position, 360f);
+            _transform.Rotate(0f, Angle(), 0f);
             if (attack_type == 2 || attack_type == 5)
             {
                 yield return new WaitForSeconds(0.6f);
+                if (monster_States != Monster_States_Ogre.Attack)
+                    yield break;
                 cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
                 effect_Sound.Effect_Sound_Play(2, false);
             }
@@ -446,9 +450,9 @@ public class Ogre : MonoBehaviour
             attack_cur = 0;
             attack_type = attack_min;
             check_time = 0f;
-            // Turn by the stored angle at the moment the combo starts, since RotateTowardsPosition
-            // only turned a clamped step this frame.
-            _transform.Rotate(0f, a, 0f);
+            // Turn by the angle still left to the target when the combo starts, since
+            // RotateTowardsPosition only turned a clamped step this frame.
+            _transform.Rotate(0f, Angle(), 0f);
         }
     }
 

@@ -224,6 +224,7 @@ public class Troll : MonoBehaviour
 			effect_Sound.Effect_Sound_Play(2, false);
 			
 			yield return new WaitForSeconds(0.8f);
+			if(monster_States != Monster_States_Troll.Stomp_Attack) yield break; 
 						
 			cameraShake.SendMessage("Start_Shake",  SendMessageOptions.DontRequireReceiver);
 			
@@ -290,13 +291,14 @@ public class Troll : MonoBehaviour
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 			effect_Sound.Effect_Sound_Play(Random.Range(1,6),  false);
 	
-			float angle = Mathf.Abs (RotateTowardsPosition(target.position, 360)) ; 
+			RotateTowardsPosition(target.position, 360); 
 			
-			_transform.Rotate(0,angle,0); 
+			_transform.Rotate(0,Angle(),0); 
 			
 			if(attack_type == 0 || attack_type == 2 )
 			{
 				yield return new WaitForSeconds(0.8f);
+				if(monster_States != Monster_States_Troll.Attack) yield break; 
 			
 				cameraShake.SendMessage("Start_Shake",  SendMessageOptions.DontRequireReceiver);
 			
@@ -460,7 +462,7 @@ public class Troll : MonoBehaviour
 				
 				check_time = 0;
 				
-				_transform.Rotate(0,angle,0); 
+				_transform.Rotate(0,Angle(),0); 
 			}				
 		}
 	}

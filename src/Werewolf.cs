@@ -295,8 +295,8 @@ public class Werewolf : MonoBehaviour
 				Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 				effect_Sound.Effect_Sound_Play(UnityEngine.Random.Range(2,7), false);
 				
-				float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-				_transform.Rotate(0, angle, 0);
+				RotateTowardsPosition(target.position, 360);
+				_transform.Rotate(0, Angle(), 0);
 							
 			} else {
 				if(!GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name))
@@ -453,7 +453,7 @@ public class Werewolf : MonoBehaviour
 				check_time = 0;
 				
 				// 타겟과 나의 각도 차이가 벌어질 경우
-				_transform.Rotate(0, angle, 0);
+				_transform.Rotate(0, Angle(), 0);
 			}
 			else if(check_position.magnitude >= 30) {
 				check_time = 0;

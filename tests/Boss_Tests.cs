@@ -63,6 +63,22 @@ public class Boss_Tests : Scene_Test
 		Assert.InRange(clip.time, clip.length / 2, clip.length / 2 + 0.05f);
 	}
 
+	[Theory]
+	[InlineData("Ogre"), InlineData("Troll"), InlineData("Vampire"), InlineData("Werewolf")]
+	public void Chase_and_combo_clips_turn_to_face_a_target_on_the_left(string boss)
+	{
+		Load(boss);
+		Until(() => State == "Chasing");
+		Transform body = scene.boss.transform;
+		scene.player.transform.position = body.position + body.TransformDirection(new Vector3(-0.5f, 0, 0.5f));
+		Engine.Frame();
+		Assert.Equal("Attack", State);
+		Assert.InRange((float)ai.Angle(), -1, 1);
+		scene.player.transform.position = body.position + body.TransformDirection(new Vector3(-0.5f, 0, 0.5f));
+		Engine.Frame();
+		Assert.InRange((float)ai.Angle(), -1, 1);
+	}
+
 	[Fact]
 	public void Melee_hits_only_players_within_reach_and_the_45_degree_cone()
 	{
