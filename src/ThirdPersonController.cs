@@ -189,7 +189,7 @@ public class ThirdPersonController : MonoBehaviour
 				if(runAnimation)
 						_animation[runAnimation.name].wrapMode = WrapMode.Loop;
 				if(howlAnimation)
-						_animation[runAnimation.name].wrapMode = WrapMode.Loop;
+						_animation[howlAnimation.name].wrapMode = WrapMode.Loop;
 
 				if(BloodEffect2)
 						BloodEffect2.SetActive(false);
@@ -297,6 +297,8 @@ public class ThirdPersonController : MonoBehaviour
 				forward = forward.normalized;
 				Vector3 right = new Vector3(forward.z, 0.0f, -forward.x);
 
+				v=0;
+				h=0;
 				if(NGUI_Joystic!=null)
 				{
 						v=NGUI_Joystic.position.y;
@@ -613,8 +615,10 @@ public class ThirdPersonController : MonoBehaviour
 										_characterState = CharacterState.Idle;
 					
 										idleAnimation_cur=0;
-										if( eat_enable == false )
-												Set_Animation(idleAnimation[idleAnimation_cur],1);
+										if( eat_enable == false ){
+												if(hit_flag==false)
+														Set_Animation(idleAnimation[idleAnimation_cur],1);
+										}
 										else{
 												if(Mathf.Abs(v)+Mathf.Abs(h)<= 0.1f) {
 														Set_Animation(eatAnimation, eatAnimationSpeed);
@@ -749,8 +753,9 @@ public class ThirdPersonController : MonoBehaviour
 						Set_AddForce(1,(int)damage);
 				}
 
-				// Each defence level takes 0.3 off every hit.
+				// Each defence level takes 0.3 off every hit, down to no damage.
 				damage-=level_defence*0.3f;
+				if(damage<0) damage=0;
 
 				hp-=damage;
 

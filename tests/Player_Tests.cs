@@ -99,6 +99,20 @@ public class Player_Tests : Scene_Test
 		}
 	}
 
+	[Fact]
+	public void Without_a_joystick_the_player_stops_when_the_key_is_released()
+	{
+		Load("Ogre");
+		UnityEngine.Object.Destroy(GameObject.FindWithTag("NGUI_JOYSTICK"));
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(1);
+		Input.SetAxis("Vertical", 0);
+		Engine.Run(0.5f);
+		Vector3 stopped = scene.player.transform.position;
+		Engine.Run(1);
+		Assert.True((scene.player.transform.position - stopped).magnitude < 0.01f);
+	}
+
 	// Job 14
 	[Fact]
 	public void Jump_rises_by_the_jump_height_and_lands()
@@ -246,6 +260,8 @@ public class Player_Tests : Scene_Test
 		player.hpmax = 5000;
 		Engine.Run(3.1f);
 		scene.player.SendMessage("Damage", 10f);
+		Assert.Equal(4993, player.hp, 3);
+		scene.player.SendMessage("Damage", 2f);
 		Assert.Equal(4993, player.hp, 3);
 		scene.player.SendMessage("Damage", 1003f);
 		Assert.Equal(3993, player.hp, 3);
