@@ -335,7 +335,7 @@ public class Vampire : MonoBehaviour
 			Attack_End(Monster_States_Vampire.Idle);
 			yield break;
 		}
-		else if (check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length)
+		else if (check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length / Mathf.Min(attackAnimation_speed[attack_type], 1f))
 		{
 			attack_cur += 1;
 			// The combo plays clips attack_min through attack_max in order. Example with three

@@ -15,6 +15,7 @@ public class CharacterHUD : MonoBehaviour
     public Werewolf _Werewolf;
     public Transform target;
     public bool onOff_Flag = true;
+    private bool popup_Open = false;
 
     public virtual void Start()
     {
@@ -33,11 +34,10 @@ public class CharacterHUD : MonoBehaviour
             Search_Player();
         }
         
-        // This runs on every GUI event and overwrites onOff_Flag, so it replaces any value set
-        // through CharacterHUD_SetOnOff.
+        // An open popup window hides the bar, as does CharacterHUD_SetOnOff(false).
         Check_Popup();
 
-        if (target == null || !onOff_Flag)
+        if (target == null || !onOff_Flag || popup_Open)
         {
             return;
         }
@@ -147,7 +147,7 @@ public class CharacterHUD : MonoBehaviour
         if (!popup_Flag)
             popup_Flag = popup("Popup_Map");
 
-        onOff_Flag = !popup_Flag;
+        popup_Open = popup_Flag;
     }
 
     public virtual bool popup(string popup)

@@ -299,7 +299,7 @@ public class Ogre : MonoBehaviour
             Attack_End(Monster_States_Ogre.Idle);
             yield break;
         }
-        if (check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length)
+        if (check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length / Mathf.Min(attackAnimation_speed[attack_type], 1f))
         {
             // The combo plays attack types attack_min through attack_max. Example: min 2, max 4
             // plays 2, 3, 4, then ends when 2 + 3 > 4.

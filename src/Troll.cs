@@ -259,7 +259,7 @@ public class Troll : MonoBehaviour
 			yield break; 
 		}
 		
-		if(check_time >= gameObject.GetComponent<Animation>()[attackAnimation[attack_type].name].length)
+		if(check_time >= gameObject.GetComponent<Animation>()[attackAnimation[attack_type].name].length / Mathf.Min(attackAnimation_speed[attack_type], 1))
 		{ 
 			attack_cur++; 
 			// The combo steps from attack_min up to attack_max. For example, with min 1 and max 2,

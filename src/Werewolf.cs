@@ -271,7 +271,7 @@ public class Werewolf : MonoBehaviour
 		}
 		else
 		{				
-			if(check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length) {
+			if(check_time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length / Mathf.Min(attackAnimation_speed[attack_type], 1.0f)) {
 				 // attack_max까지 연속으로 공격한다.
 				attack_cur ++;
 				if(attack_min + attack_cur > attack_max) {

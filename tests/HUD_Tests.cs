@@ -34,7 +34,7 @@ public class HUD_Tests : Scene_Test
 	}
 
 	[Fact]
-	public void Any_popup_window_hides_the_bar_and_popups_override_the_on_off_flag()
+	public void Any_popup_window_hides_the_bar_and_so_does_the_on_off_flag()
 	{
 		Load("Ogre");
 		foreach (string popup in new[] { "Popup_Player_List", "Popup_Inventory", "Popup_Ranking", "Popup_Friend", "Popup_Player_Info", "Popup_Map" })
@@ -48,7 +48,7 @@ public class HUD_Tests : Scene_Test
 		}
 		scene.hud.CharacterHUD_SetOnOff(false);
 		Engine.Frame();
-		Assert.Equal(40, scene.Bar_Width());
+		Assert.Equal(-1, scene.Bar_Width());
 	}
 
 	[Fact]
