@@ -1,4 +1,3 @@
-#pragma warning disable 618
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -595,9 +594,10 @@ public class Ogre : MonoBehaviour
     public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1)
     {
         // Returns the nearer of the two. A tie keeps taget_0.
-        Vector3 vector3 = _transform.position - taget_0.gameObject.transform.position;
-        Vector3 vector4 = _transform.position - taget_1.gameObject.transform.position;
-        return ((!(vector3.magnitude <= vector4.magnitude)) ? taget_1 : taget_0).transform;
+        Vector3 distance_0 = _transform.position - taget_0.gameObject.transform.position;
+        Vector3 distance_1 = _transform.position - taget_1.gameObject.transform.position;
+        return (distance_0.magnitude <= distance_1.magnitude ? taget_0 : taget_1).transform;
+
     }
 
     /// <summary>
@@ -607,12 +607,12 @@ public class Ogre : MonoBehaviour
     /// </summary>
     public virtual float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
     {
-        Vector3 vector2 = base.transform.InverseTransformPoint(targetPos);
-        float num = Mathf.Atan2(vector2.x, vector2.z) * 57.29578f;
-        float a = rotateSpeed * Time.deltaTime;
-        float y = Mathf.Clamp(num, 0f - a, a);
-        transform.Rotate(0f, y, 0f);
-        return num;
+        Vector3 relative = transform.InverseTransformPoint(targetPos);
+        float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
+        float max_angle = rotateSpeed * Time.deltaTime;
+        float clamped_angle = Mathf.Clamp(angle, -max_angle, max_angle);
+        transform.Rotate(0f, clamped_angle, 0f);
+        return angle;
     }
 
     public virtual float Angle()
@@ -621,8 +621,8 @@ public class Ogre : MonoBehaviour
         {
             return 0f;
         }
-        Vector3 vector = base.transform.InverseTransformPoint(target.position);
-        return Mathf.Atan2(vector.x, vector.z) * 57.29578f;
+        Vector3 relative = transform.InverseTransformPoint(target.position);
+        return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
     }
 
     public virtual float Angle(Transform _target)
@@ -631,8 +631,8 @@ public class Ogre : MonoBehaviour
         {
             return 0f;
         }
-        Vector3 vector = base.transform.InverseTransformPoint(_target.position);
-        return Mathf.Atan2(vector.x, vector.z) * 57.29578f;
+        Vector3 relative = transform.InverseTransformPoint(_target.position);
+        return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
     }
 
     public virtual void Set_Animation(AnimationClip animation_clip, float animation_speed)
