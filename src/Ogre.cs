@@ -72,15 +72,14 @@ public class Ogre : MonoBehaviour
             return;
         }
         Check_State();
-        GameObject gameObject;
         // Falling below -1000 or sitting exactly at the origin moves the boss to the first
         // "Respawn"-tagged object, if one exists.
         if (transform.position.y <= -1000f || _transform.position == Vector3.zero)
         {
-            gameObject = GameObject.FindWithTag("Respawn");
-            if (gameObject != null)
+            GameObject respawn = GameObject.FindWithTag("Respawn");
+            if (respawn != null)
             {
-                transform.position = gameObject.transform.position;
+                transform.position = respawn.transform.position;
             }
         }
     }
@@ -269,16 +268,16 @@ public class Ogre : MonoBehaviour
             return;
         }
         Set_Animation(running_AttackAnimation, 2f);
-        float a = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+        float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
         // Speed factor from the facing error: 0° gives full speed, 45° gives 0.5, and 90° or more
         // gives 0. The boss turns in place before it moves off.
-        float num2 = Mathf.Clamp01((90f - a) / 90f);
-        Vector3 a2 = _transform.TransformDirection(Vector3.forward * num2);
-        GetComponent<Rigidbody>().MovePosition(_transform.position + a2 * run_speed * 2f * Time.deltaTime);
-        Vector3 vector4 = _transform.position - target.position;
+        float speed_factor = Mathf.Clamp01((90f - angle) / 90f);
+        Vector3 forward_dir = _transform.TransformDirection(Vector3.forward * speed_factor);
+        GetComponent<Rigidbody>().MovePosition(_transform.position + forward_dir * run_speed * 2f * Time.deltaTime);
+        Vector3 distance = _transform.position - target.position;
         // Reaching the target returns to Running_Attack_Ready, not Idle. That lets the next charge
         // in the sequence pick a new target.
-        if (attack_Distance >= vector4.magnitude)
+        if (attack_Distance >= distance.magnitude)
         {
             Check_Multiple_Attack(45);
             Attack_End(Monster_States_Ogre.Running_Attack_Ready);
@@ -392,10 +391,10 @@ public class Ogre : MonoBehaviour
     public virtual void Death()
     {
         Debug.Log("Death======================");
-        var bgmGameoVer = GameObject.Find("BGM");
-        if (bgmGameoVer != null)
+        var bgm = GameObject.Find("BGM");
+        if (bgm != null)
         {
-            bgmGameoVer.GetComponent<AudioSource>().Stop();
+            bgm.GetComponent<AudioSource>().Stop();
         }
         var bgmWin = GameObject.Find("BGM_Win");
         if (bgmWin != null)
@@ -436,12 +435,12 @@ public class Ogre : MonoBehaviour
             return;
         }
         Set_Animation(runAnimation, runAnimationSpeed);
-        float a = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-        float num2 = Mathf.Clamp01((90f - a) / 90f);
-        Vector3 a2 = _transform.TransformDirection(Vector3.forward * num2);
-        GetComponent<Rigidbody>().MovePosition(_transform.position + a2 * run_speed * Time.deltaTime);
-        Vector3 vector4 = _transform.position - target.position;
-        if (attack_Distance * 2f >= vector4.magnitude)
+        float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+        float speed_factor = Mathf.Clamp01((90f - angle) / 90f);
+        Vector3 forward_dir = _transform.TransformDirection(Vector3.forward * speed_factor);
+        GetComponent<Rigidbody>().MovePosition(_transform.position + forward_dir * run_speed * Time.deltaTime);
+        Vector3 distance = _transform.position - target.position;
+        if (attack_Distance * 2f >= distance.magnitude)
         {
             monster_States = Monster_States_Ogre.Attack;
             attack_min = UnityEngine.Random.Range(0, attackAnimation.Length);
@@ -457,29 +456,29 @@ public class Ogre : MonoBehaviour
 
     public virtual void Check_Players()
     {
-        int num = 0;
-        foreach (GameObject gameObject in Player_Info.users_info)
+        int count = 0;
+        foreach (GameObject user in Player_Info.users_info)
         {
-            if (gameObject == null)
+            if (user == null)
             {
                 continue;
             }
-            if (gameObject.gameObject.name == this.gameObject.name)
+            if (user.gameObject.name == gameObject.name)
             {
                 continue;
             }
             // Random.Range(0, 11) gives 0 to 10. After the first player, each further one has an
             // 8/11 chance of keeping the nearer of the two. Otherwise (3/11) it switches to that
             // player.
-            if (num > 0 && UnityEngine.Random.Range(0, 11) < 8)
+            if (count > 0 && UnityEngine.Random.Range(0, 11) < 8)
             {
-                target = Swap_Target(target.gameObject, gameObject.gameObject);
+                target = Swap_Target(target.gameObject, user.gameObject);
             }
             else
             {
-                target = gameObject.gameObject.transform;
+                target = user.gameObject.transform;
             }
-            num++;
+            count++;
             // After each player there is a 5/11 chance (6 to 10) to stop, so later entries are
             // reached less often.
             if (UnityEngine.Random.Range(0, 11) > 5)
@@ -487,8 +486,8 @@ public class Ogre : MonoBehaviour
                 break;
             }
         }
-        // num > 0 means at least one player entry was taken as a target.
-        if (monster_States != Monster_States_Ogre.Running_Attack_Ready && num > 0 && target != null)
+        // count > 0 means at least one player entry was taken as a target.
+        if (monster_States != Monster_States_Ogre.Running_Attack_Ready && count > 0 && target != null)
         {
             monster_States = Monster_States_Ogre.Chasing;
             check_time = 0f;
@@ -527,67 +526,67 @@ public class Ogre : MonoBehaviour
 
     public virtual void Check_Multiple_Attack(int _attack_range)
     {
-        foreach (GameObject gameObject2 in Player_Info.users_info)
+        foreach (GameObject user in Player_Info.users_info)
         {
-            if (gameObject2 == null)
+            if (user == null)
             {
                 continue;
             }
-            if (gameObject2.gameObject.name == gameObject.name)
+            if (user.gameObject.name == gameObject.name)
             {
                 continue;
             }
-            Vector3 vector3 = _transform.position - gameObject2.gameObject.transform.position;
+            Vector3 distance = _transform.position - user.gameObject.transform.position;
             // Players count as hit within attack_Distance + 5 units (5.8 by default) and within
             // ±_attack_range degrees of the facing.
-            if (vector3.magnitude > attack_Distance + 5f || Mathf.Abs(Angle(gameObject2.transform)) > _attack_range)
+            if (distance.magnitude > attack_Distance + 5f || Mathf.Abs(Angle(user.transform)) > _attack_range)
             {
                 continue;
             }
-            float num = 0f;
-            Vector3 vector4 = gameObject2.transform.position - transform.position;
-            Vector3 direction = default(Vector3);
+            float damage = 0f;
+            Vector3 to_user = user.transform.position - transform.position;
+            Vector3 direction = Vector3.zero;
             float hit_force = 0f;
             if (monster_States == Monster_States_Ogre.Attack)
             {
                 if (attack_type == 0)
                 {
-                    num = 70f;
+                    damage = 70f;
                     hit_force = 80f;
                     direction = -transform.right;
                 }
                 else if (attack_type == 1)
                 {
-                    num = 60f;
+                    damage = 60f;
                     hit_force = 70f;
                     direction = transform.right;
                 }
                 else if (attack_type == 2)
                 {
-                    num = 100f;
+                    damage = 100f;
                     hit_force = 80f;
                     direction = transform.up;
                 }
             }
             else if (monster_States == Monster_States_Ogre.Running_Attack)
             {
-                num = 80f;
-                direction = vector4.normalized;
+                damage = 80f;
+                direction = to_user.normalized;
                 hit_force = 60f;
             }
             else if (monster_States == Monster_States_Ogre.Stomp_Attack)
             {
-                num = 100f;
-                direction = vector4.normalized;
+                damage = 100f;
+                direction = to_user.normalized;
                 hit_force = 80f;
             }
             // The damage values go to this object's own components, with the player passed as the
             // message argument.
-            gameObject.SendMessage("Set_Damage", num);
-            gameObject.SendMessage("Send_Damage", gameObject2);
+            gameObject.SendMessage("Set_Damage", damage);
+            gameObject.SendMessage("Send_Damage", user);
             gameObject.SendMessage("Set_Direction", direction);
             gameObject.SendMessage("Set_Hit_Force", hit_force);
-            gameObject.SendMessage("Send_doHitReaction", gameObject2);
+            gameObject.SendMessage("Send_doHitReaction", user);
         }
     }
 
