@@ -108,7 +108,7 @@ public class Vampire : MonoBehaviour
 		if (transform.position.y <= -1000 || _transform.position == Vector3.zero)
 		{
 			GameObject spwanPoint = GameObject.FindWithTag("Respawn");
-			if ((bool)spwanPoint)
+			if (spwanPoint)
 				transform.position = spwanPoint.transform.position;
 		}
 	}
@@ -186,7 +186,7 @@ public class Vampire : MonoBehaviour
 		}
 		else
 		{
-			Set_Animation(idleAnimation[idleAnimation_type], (float)1);
+			Set_Animation(idleAnimation[idleAnimation_type], 1);
 			// Kinematic only while idling; leaving Idle and Attack_End both clear it.
 			GetComponent<Rigidbody>().isKinematic = true;
 		}
@@ -201,11 +201,8 @@ public class Vampire : MonoBehaviour
 		}
 		else
 		{
-			Set_Animation(walkAnimation, (float)1);
+			Set_Animation(walkAnimation, 1);
 			RotateTowardsPosition(freePosition, 180);
-			var fallSpeed = -10;
-			var movement = _transform.TransformDirection(Vector3.forward);
-			movement += new Vector3(0, fallSpeed, 0);
 			GetComponent<Rigidbody>().MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);
 		}
 	}
@@ -251,7 +248,7 @@ public class Vampire : MonoBehaviour
 		else if (!stomp_Attack_ReadyAnimation_flag)
 		{
 			stomp_Attack_ReadyAnimation_flag = true;
-			Set_Animation(stomp_Attack_ReadyAnimation, (float)1);
+			Set_Animation(stomp_Attack_ReadyAnimation, 1);
 			effect_Sound.Effect_Sound_Play(7, false);
 		}
 		else if (!GetComponent<Animation>().IsPlaying(stomp_Attack_ReadyAnimation.name))
@@ -270,7 +267,7 @@ public class Vampire : MonoBehaviour
 		else if (!attack_flag)
 		{
 			attack_flag = true;
-			Set_Animation(stomp_AttackAnimation, (float)1);
+			Set_Animation(stomp_AttackAnimation, 1);
 			effect_Sound.Effect_Sound_Play(UnityEngine.Random.Range(0, 5), false);
 			yield return new WaitForSeconds(1);
 			if (monster_States != Monster_States_Vampire.Stomp_Attack) yield break;
@@ -303,16 +300,13 @@ public class Vampire : MonoBehaviour
 		}
 		else
 		{
-			Set_Animation(running_AttackAnimation, (float)2);
-			var tempFloat = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			Set_Animation(running_AttackAnimation, 2);
+			var angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
 			// Speed follows the facing error: 0° gives full speed, 45° half, 90° or more none, so
 			// it turns before running.
-			var dot = Mathf.Clamp01((90 - tempFloat) / 90);
-			var temp_vector = _transform.TransformDirection(Vector3.forward * dot);
-			var fallSpeed = -10;
-			var movement = _transform.TransformDirection(Vector3.forward);
-			movement += new Vector3(0, fallSpeed, 0);
-			GetComponent<Rigidbody>().MovePosition(_transform.position + temp_vector * run_speed * 2 * Time.deltaTime);
+			var speed_factor = Mathf.Clamp01((90 - angle) / 90);
+			var forward_dir = _transform.TransformDirection(Vector3.forward * speed_factor);
+			GetComponent<Rigidbody>().MovePosition(_transform.position + forward_dir * run_speed * 2 * Time.deltaTime);
 			var dir = _transform.position - target.position;
 			if (dir.magnitude <= attack_Distance)
 			{
@@ -420,10 +414,10 @@ public class Vampire : MonoBehaviour
 	{
 		Debug.Log("Death======================");
 		GameObject bgm = GameObject.Find("BGM");
-		if ((bool)bgm)
+		if (bgm)
 			bgm.GetComponent<AudioSource>().Stop();
 		GameObject BGM_Win = GameObject.Find("BGM_Win");
-		if ((bool)BGM_Win)
+		if (BGM_Win)
 			BGM_Win.GetComponent<AudioSource>().Play();
 		PhotonNetwork.room.IsVisible = false;
 		PhotonNetwork.room.IsOpen = false;
@@ -458,13 +452,10 @@ public class Vampire : MonoBehaviour
 		else
 		{
 			Set_Animation(runAnimation, runAnimationSpeed);
-			var tempFloat = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			var dot = Mathf.Clamp01((90 - tempFloat) / 90);
-			var temp_vector = _transform.TransformDirection(Vector3.forward * dot);
-			var fallSpeed = -10;
-			var movement = _transform.TransformDirection(Vector3.forward);
-			movement += new Vector3(0, fallSpeed, 0);
-			GetComponent<Rigidbody>().MovePosition(_transform.position + temp_vector * run_speed * Time.deltaTime);
+			var angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			var speed_factor = Mathf.Clamp01((90 - angle) / 90);
+			var forward_dir = _transform.TransformDirection(Vector3.forward * speed_factor);
+			GetComponent<Rigidbody>().MovePosition(_transform.position + forward_dir * run_speed * Time.deltaTime);
 			var dir = _transform.position - target.position;
 			if (dir.magnitude <= attack_Distance * 2)
 			{
@@ -478,10 +469,10 @@ public class Vampire : MonoBehaviour
 				attack_type = attack_min;
 				check_time = 0;
 				_transform.Rotate(0, Angle(), 0);
-				var aa = Quaternion.identity;
-				aa.y = _transform.rotation.y;
-				aa.w = _transform.rotation.w;
-				transform.rotation = aa;
+				var yaw = Quaternion.identity;
+				yaw.y = _transform.rotation.y;
+				yaw.w = _transform.rotation.w;
+				transform.rotation = yaw;
 			}
 		}
 	}
@@ -490,13 +481,12 @@ public class Vampire : MonoBehaviour
 	{
 		var count = 0;
 	    foreach (GameObject user in Player_Info.users_info) {
-			var taegetObj = user;
-			if (taegetObj == null)
+			if (user == null)
 			{
 				continue;
 			}
 			// Entries sharing this object's name are skipped.
-			if (taegetObj.gameObject.name == gameObject.name)
+			if (user.gameObject.name == gameObject.name)
 			{
 				continue;
 			}
@@ -504,11 +494,11 @@ public class Vampire : MonoBehaviour
 			// of 0..10) to replace the target with the nearer of the two.
 			if (count > 0 && UnityEngine.Random.Range(0, 11) < 8)
 			{
-				target = Swap_Target( target.gameObject, taegetObj.gameObject);
+				target = Swap_Target( target.gameObject, user.gameObject);
 			}
 			else
 			{
-				target = taegetObj.gameObject.transform;
+				target = user.gameObject.transform;
 			}
 			count += 1;
 			// After each valid player the scan stops with chance 5 in 11, so players late in the
@@ -569,7 +559,7 @@ public class Vampire : MonoBehaviour
 			if (Mathf.Abs(Angle(taegetObj.transform)) > _attack_range)
 				continue;
 			var damage = 0f;
-			var tempv3 = taegetObj.transform.position - transform.position;
+			var to_target = taegetObj.transform.position - transform.position;
 		    Vector3 dirv_set = Vector3.zero;
 		    float force = 0;
 			if (monster_States == Monster_States_Vampire.Attack)
@@ -581,20 +571,20 @@ public class Vampire : MonoBehaviour
 				else if (attack_type == 1)
 					dirv_set = transform.right;
 				else if (attack_type == 2)
-					dirv_set = tempv3.normalized;
+					dirv_set = to_target.normalized;
 				damage = 50;
 				force = 50;
 			}
 			else if (monster_States == Monster_States_Vampire.Running_Attack)
 			{
 				damage = 80;
-				dirv_set = tempv3.normalized;
+				dirv_set = to_target.normalized;
 				force = 60;
 			}
 			else if (monster_States == Monster_States_Vampire.Stomp_Attack)
 			{
 				damage = 100;
-				dirv_set = tempv3.normalized;
+				dirv_set = to_target.normalized;
 				force = 80;
 			}
 			// Damage is set before Send_Damage, and direction and force before Send_doHitReaction;
@@ -613,8 +603,8 @@ public class Vampire : MonoBehaviour
 		var dir_0 = _transform.position - taget_0.gameObject.transform.position;
 		var dir_1 = _transform.position - taget_1.gameObject.transform.position;
 		// Ties keep taget_0.
-		var instance = dir_0.magnitude <= dir_1.magnitude ? taget_0 : taget_1;
-		return instance.transform;
+		var nearer = dir_0.magnitude <= dir_1.magnitude ? taget_0 : taget_1;
+		return nearer.transform;
 	}
 
 	/// <summary>
