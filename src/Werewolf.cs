@@ -339,13 +339,13 @@ public class Werewolf : MonoBehaviour
 		if(health > 0) {
 			// The shield cooldown is 60 seconds, halved to 30 once health is at or below half. The
 			// shield is only raised when damage is taken in Idle, Chasing or Walking.
-			float HP_Percent = protection_dealy_time;
+			float protection_delay = protection_dealy_time;
 			
 			// 50% 이하시
 			if(health <= health_Max / 2)
-				HP_Percent = protection_dealy_time/2;
+				protection_delay = protection_dealy_time/2;
 						
-			if(protection_check_time >= HP_Percent) {
+			if(protection_check_time >= protection_delay) {
 				// 상태가 Idle, Chasing, Walking일 때
 				if(monster_States == Monster_States_Werewolf.Idle || monster_States == Monster_States_Werewolf.Chasing || monster_States == Monster_States_Werewolf.Walking) {
 					protection_check_time = 0;
