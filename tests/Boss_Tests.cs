@@ -5,7 +5,6 @@ using Xunit;
 
 public class Boss_Tests : Scene_Test
 {
-	// Job 1
 	[Fact]
 	public void Roaming_idles_kinematic_for_3_s_then_walks_for_5_s()
 	{
@@ -25,7 +24,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal("Idle", State);
 	}
 
-	// Job 2
 	[Theory]
 	[InlineData("Ogre"), InlineData("Troll"), InlineData("Vampire"), InlineData("Werewolf")]
 	public void Walking_boss_targets_the_player_and_chases_it(string boss)
@@ -46,7 +44,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal(new[] { "Idle", "Walking" }, Trace(4));
 	}
 
-	// Job 3
 	[Fact]
 	public void Melee_combo_hits_the_player_at_the_clip_midpoint_with_the_attack_type_values()
 	{
@@ -109,7 +106,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal(scene.boss.name + "_Sound_2", scene.boss.GetComponent<AudioSource>().clip.name);
 	}
 
-	// Job 4
 	[Theory]
 	[InlineData("Ogre"), InlineData("Troll"), InlineData("Vampire")]
 	public void One_clip_combo_leads_to_the_stomp_and_its_area_hit(string boss)
@@ -155,7 +151,6 @@ public class Boss_Tests : Scene_Test
 		}
 	}
 
-	// Job 5
 	[Theory]
 	[InlineData("Ogre"), InlineData("Vampire")]
 	public void Long_chase_turns_into_one_charge_a_player(string boss)
@@ -170,7 +165,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal(boss == "Ogre", Physics.GetIgnoreLayerCollision(scene.boss.layer, LayerMask.NameToLayer("Player_3")));
 	}
 
-	// Job 6
 	[Fact]
 	public void Troll_spawns_one_wave_10_ahead_on_attack_0_and_two_on_the_stomp()
 	{
@@ -187,7 +181,6 @@ public class Boss_Tests : Scene_Test
 		Assert.All(Spawned.all.Skip(1), wave => Assert.Equal(ahead, (wave.transform.position - scene.boss.transform.position).magnitude, 2));
 	}
 
-	// Job 7
 	[Fact]
 	public void Vampire_turns_transparent_and_immune_for_10_s_of_every_80_from_half_health()
 	{
@@ -212,7 +205,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal("Transparent", material.shader.name);
 	}
 
-	// Job 8
 	[Fact]
 	public void Werewolf_charges_straight_from_idle_for_10_s_hitting_every_half_second()
 	{
@@ -276,7 +268,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal(new[] { "Start_Shake" }, shake.got);
 	}
 
-	// Job 9
 	[Theory]
 	[InlineData("Ogre", 3), InlineData("Troll", 6), InlineData("Vampire", 6), InlineData("Werewolf", 8)]
 	public void Hits_are_capped_at_27_and_the_last_one_kills_the_boss(string boss, int death_sound)
@@ -305,7 +296,6 @@ public class Boss_Tests : Scene_Test
 		Assert.Equal(3, Spawned.all.Count);
 	}
 
-	// Job 10
 	[Theory]
 	[InlineData("Ogre"), InlineData("Troll"), InlineData("Vampire"), InlineData("Werewolf")]
 	public void Boss_at_the_origin_or_fallen_below_minus_1000_moves_to_the_respawn_point(string boss)

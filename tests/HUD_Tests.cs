@@ -3,7 +3,6 @@ using Xunit;
 
 public class HUD_Tests : Scene_Test
 {
-	// Job 11
 	[Fact]
 	public void Bar_under_the_boss_is_as_wide_as_its_share_of_health()
 	{

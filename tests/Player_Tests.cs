@@ -15,7 +15,6 @@ public class Player_Tests : Scene_Test
 		return top;
 	}
 
-	// Job 12
 	[Fact]
 	public void Start_sets_the_status_from_the_saved_upgrades()
 	{
@@ -56,7 +55,6 @@ public class Player_Tests : Scene_Test
 		Assert.Equal(new[] { 100f, 6f }, new[] { player.hpmax, player.damage });
 	}
 
-	// Job 13
 	[Fact]
 	public void Axes_move_the_player_relative_to_the_camera_walking_or_running()
 	{
@@ -113,7 +111,6 @@ public class Player_Tests : Scene_Test
 		Assert.True((scene.player.transform.position - stopped).magnitude < 0.01f);
 	}
 
-	// Job 14
 	[Fact]
 	public void Jump_rises_by_the_jump_height_and_lands()
 	{
@@ -148,7 +145,6 @@ public class Player_Tests : Scene_Test
 		Assert.Equal(0, scene.player.transform.position.y);
 	}
 
-	// Job 15
 	[Fact]
 	public void Holding_Fire3_by_the_boss_swings_and_hits_it_once_a_swing()
 	{
@@ -189,7 +185,6 @@ public class Player_Tests : Scene_Test
 		Assert.Equal(100, ai.health);
 	}
 
-	// Job 16
 	[Fact]
 	public void Standing_by_food_eats_it_then_heals_and_reports_the_hunt()
 	{
@@ -229,7 +224,6 @@ public class Player_Tests : Scene_Test
 		Assert.Equal(0, player.eat);
 	}
 
-	// Job 17
 	[Fact]
 	public void Hits_after_the_3_s_grace_lower_hp_and_the_last_one_reports_the_death()
 	{
@@ -270,7 +264,6 @@ public class Player_Tests : Scene_Test
 		Assert.Equal(5000, ObscuredPrefs.GetInt("DAMAGE_FORCE"));
 	}
 
-	// Job 18
 	[Fact]
 	public void Hp_regains_7_every_3_s_up_to_max_and_Set_HP_fills_or_damages()
 	{
@@ -293,7 +286,6 @@ public class Player_Tests : Scene_Test
 		Assert.Single(Spawned.all);
 	}
 
-	// Job 19
 	[Fact]
 	public void Howl_holds_control_for_its_clip_and_the_control_calls_answer()
 	{
